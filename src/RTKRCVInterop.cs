@@ -1,3 +1,5 @@
+using System;
+
 namespace libRTK
 {
     /// <summary>
@@ -256,4 +258,54 @@ public enum nmeareq
       latlon,    /* lat/lon */
       single      /* single-point position */
 }; 
+
+    /// <summary>
+    /// The receiver's console: takes one handle from Native.getvt() and passes it by ref on every
+    /// command, keeping the value that comes back. Each command sends the console's argument list,
+    /// its word first, then the caller's arguments; the console's replies reach standard output.
+    /// </summary>
+    public class RTKRCVInterop
+    {
+        private delegate void Command(string[] args, int narg, ref IntPtr vt);
+
+        private IntPtr vt = Native.getvt();
+
+        private void Send(Command command, string word, string[] args)
+        {
+            string[] line = new string[args.Length + 1];
+            line[0] = word;
+            args.CopyTo(line, 1);
+            command(line, line.Length, ref vt);
+        }
+
+        public void Start(params string[] args) => Send(Native.cmd_start, "start", args);
+        public void Stop(params string[] args) => Send(Native.cmd_stop, "stop", args);
+        public void Restart(params string[] args) => Send(Native.cmd_restart, "restart", args);
+        public void Solution(params string[] args) => Send(Native.cmd_solution, "solution", args);
+        public void Status(params string[] args) => Send(Native.cmd_status, "status", args);
+        public void Satellite(params string[] args) => Send(Native.cmd_satellite, "satellite", args);
+        public void Observ(params string[] args) => Send(Native.cmd_observ, "observ", args);
+        public void Navidata(params string[] args) => Send(Native.cmd_navidata, "navidata", args);
+        public void Stream(params string[] args) => Send(Native.cmd_stream, "stream", args);
+        public void Error(params string[] args) => Send(Native.cmd_error, "error", args);
+        public void Option(params string[] args) => Send(Native.cmd_option, "option", args);
+        public void Set(params string[] args) => Send(Native.cmd_set, "set", args);
+        public void Load(params string[] args) => Send(Native.cmd_load, "load", args);
+        public void Save(params string[] args) => Send(Native.cmd_save, "save", args);
+        public void Log(params string[] args) => Send(Native.cmd_log, "log", args);
+        public void Help(params string[] args) => Send(Native.cmd_help, "help", args);
+
+        /// <summary>
+        /// Sets option opt to the integer of one of the public enums, e.g. posmode.kinematic sends 2.
+        /// </summary>
+        public void Set(string opt, Enum value) => Set(opt, Convert.ToInt32(value).ToString());
+
+        public void Shutdown() => Native.cmd_shut();
+
+        /// <summary>
+        /// Runs the receiver as a program with C main's arguments (argv[0] its name); returns its
+        /// exit status.
+        /// </summary>
+        public int Main(int argc, string[] argv) => Native.rcv_main(argc, argv);
+    }
 }
