@@ -11,13 +11,13 @@ namespace libRTK
     static class Native
     {
         /// <summary>
-        /// Each cmd_ call passes an argument array plus its count; SizeParamIndex = 0 points at
-        /// args itself, so narg must equal args.Length or the native side reads past the marshalled
+        /// Each cmd_ call passes an argument array plus its count; SizeParamIndex = 1 points at
+        /// narg, which must equal args.Length or the native side reads past the marshalled
         /// strings.
         /// </summary>
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_start(
-         [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+         [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
                     string[] args,
          int narg,
          ref IntPtr vt);
@@ -28,21 +28,21 @@ namespace libRTK
         /// </summary>
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_stop(
-            [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+            [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
             string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_restart(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_solution(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
@@ -53,84 +53,84 @@ namespace libRTK
         /// </summary>
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_status(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_satellite(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_observ(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_navidata(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_stream(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_error(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_option(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_set(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_load(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_save(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_log(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
 
         [DllImport("rtk", CallingConvention = CallingConvention.Cdecl)]
         internal static extern void cmd_help(
-             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 0)]
+             [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPStr, SizeParamIndex = 1)]
              string[] args,
             int narg,
             ref IntPtr vt);
